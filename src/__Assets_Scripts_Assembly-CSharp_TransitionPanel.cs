@@ -37,4 +37,23 @@ public class TransitionPanel : MonoBehaviour
 		_tweenPosition = GetComponentInChildren<TweenPosition>();
 		_texture = GetComponentInChildren<UITexture>();
 	}
+
+	/// <summary>
+	/// Shows the texture in the given colours and sweeps the panel across, from showPosStart to
+	/// hidePosEnd, with the intro sound.
+	/// </summary>
+	public void ShowPanel(Texture texture, Color back, Color front, Color frontFront)
+	{
+		_texture.mainTexture = texture;
+		backSprite.color = back;
+		frontSprite.color = front;
+		frontFrontSprite.color = frontFront;
+		foreach (TweenPosition tween in new TweenPosition[] { backTween, frontTween, mainTween })
+		{
+			tween.from = showPosStart;
+			tween.to = hidePosEnd;
+			tween.PlayForward_FromBeginning();
+		}
+		AudioManager.instance.PlaySFXClip(transitionIntSound);
+	}
 }
