@@ -136,12 +136,16 @@ public class BasicController : MonoBehaviour {
 		// Three or two stars count as success. One star or less counts as failure.
 		if(totalScore >= minScoreRequired_ThreeStars){
 			GameStateData.success = true;
+			endScreen.SetStars(3);
 		} else if(totalScore >= minScoreRequired_TwoStars){
 			GameStateData.success = true;
+			endScreen.SetStars(2);
 		}else if(totalScore >= minScoreRequired_OneStar){
 			GameStateData.success = false;
+			endScreen.SetStars(1);
 		}else{
 			GameStateData.success = false;
+			endScreen.SetStars(0);
 		}
 
 		safetyFactor = (float)correctChoicesMade/(float)totalNumberOfCoices;

@@ -221,6 +221,8 @@ public class DropDude : MonoBehaviour
 
     public void SetRopeStuff(float breakForce, float length)
     {
+        ropeJoint.breakForce = breakForce;
+        ropeJoint.maxDistance = length;
     }
 
     void LateUpdate()

@@ -139,12 +139,13 @@ public class GameStateData : MonoBehaviour
     public FailureState GetFailureState()
     {
         // This is the clearance needed below the anchor. For example, a 6 ft line plus a 3 ft
-        // buffer plus a 6 ft worker comes to 15, so a fallHeight under 15 counts as too long.
+        // buffer plus a 6 ft worker comes to 15: a fallHeight under 12 reaches the ground, and one
+        // from 12 up to 15 ends within the safety buffer.
         float permittedLineLength = lineLength + safetyFactor + workerHeight;
 
-        // A fallHeight below the permitted length only reports a failure for the five named
-        // connectors. Any other device adds nothing here.
-        if (fallHeight < permittedLineLength)
+        // A fall that reaches the ground only reports a failure for the five named connectors. Any
+        // other device adds nothing here.
+        if (fallHeight < permittedLineLength - safetyFactor)
         {
             if (selectedConnectorDevice == ConnectorDevice.WebLanyard6)
             {
@@ -177,7 +178,7 @@ public class GameStateData : MonoBehaviour
                 "Never string two lanyards together."));
             }
         }
-        else if (fallHeight <= permittedLineLength - safetyFactor)
+        else if (fallHeight < permittedLineLength)
         {
             failureStates.Add(new FailureState(FailureReason.WithinSafetyBuffer, "Close Call", "That was a close call. The worker fell within inches of the ground. This is why it's important to add the 3-foot safety buffer to your calculations.",
                 "Remember that this is why it's important to add the 3-foot safety buffer to your calculations."));

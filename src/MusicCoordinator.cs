@@ -432,8 +432,7 @@ public class MusicCoordinator : MonoBehaviour
      */
     public static void Stop()
     {
-        // The songSwitcher coroutine keeps running, so once the clip length has elapsed, getNext
-        // still sets up and plays the next song.
+        // The songSwitcher coroutine stops counting until Play is called again.
         CheckInstance();
         instance.source.Stop();
         instance.isPlaying = false;
@@ -567,8 +566,7 @@ public class MusicCoordinator : MonoBehaviour
         instance.songSwitcher = songSwitch(s);
         instance.StartCoroutine(instance.songSwitcher);
 
-        // The switcher is started even when play is false, so after the clip length getNext still
-        // plays the following song.
+        // The switcher is started even when play is false, but it counts only once Play is called.
         if (play) Play();
     }
     
@@ -723,7 +721,7 @@ public class MusicCoordinator : MonoBehaviour
 
             while (timeElapsed < timeToWait)
             {
-                timeElapsed += RealTime.deltaTime;
+                if (instance.isPlaying && !instance.isPaused) timeElapsed += RealTime.deltaTime;
                 yield return null;
             }
 
@@ -731,11 +729,11 @@ public class MusicCoordinator : MonoBehaviour
             FadeVolume(s.Volume, s.FadeOutTo, s.FadeOutDuration);
         }
 
-        // Timing counts real time since the song was set up, not the source playback position, so
-        // pausing the source does not delay the switch.
+        // Timing counts real time only while the coordinator plays and is not paused, so a stop or
+        // a pause delays the switch.
         while (timeElapsed < s.Clip.length)
         {
-            timeElapsed += RealTime.deltaTime;
+            if (instance.isPlaying && !instance.isPaused) timeElapsed += RealTime.deltaTime;
             yield return null;
         }
 

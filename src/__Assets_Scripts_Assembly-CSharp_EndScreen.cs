@@ -80,6 +80,16 @@ public class EndScreen : MonoBehaviour
 
 	public void ToggleCertificateButton(bool on)
 	{
+		if (on)
+		{
+			certificateToggle.Enable();
+			certificateLabelToggle.Enable();
+		}
+		else
+		{
+			certificateToggle.Disable();
+			certificateLabelToggle.Disable();
+		}
 	}
 
 	/// <summary>

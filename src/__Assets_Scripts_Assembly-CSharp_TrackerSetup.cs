@@ -9,5 +9,6 @@ public class TrackerSetup : MonoBehaviour
 {
 	private void Start()
 	{
+		TrackerControl.Setup(GetComponent<SCORM12Tracker>());
 	}
 }
