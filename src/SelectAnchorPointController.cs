@@ -43,6 +43,7 @@ public class SelectAnchorPointController : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
+		if (canDrag) DragCamera ();
 	}
 
 	public void StartStep() {
