@@ -29,18 +29,30 @@ public static class Scenes
         splash.splashTween = Tween<TweenAlpha>(Widget<UISprite>("SplashImage", splash.transform).gameObject, 1f);
         Add<AudioManager>(Obj("AudioManager"));
 
-        var music = Add<MusicCoordinator>(Obj("MusicCoordinator"));
+        Playlists(Add<MusicCoordinator>(Obj("MusicCoordinator")), ("menu", true, new[] { Clip("Theme", 120) }));
+    }
+
+    /// <summary>Gives the coordinator its playlists (key, loop, songs), as the engine would from the scene file.</summary>
+    public static void Playlists(MusicCoordinator music, params (string key, bool loop, AudioClip[] clips)[] lists)
+    {
         Type playlistType = typeof(MusicCoordinator).GetNestedType("Playlist", BindingFlags.NonPublic);
         Type songType = typeof(MusicCoordinator).GetNestedType("Song", BindingFlags.NonPublic);
-        object song = Activator.CreateInstance(songType, true);
-        Set(song, "clip", Clip("Theme", 120));
-        var songs = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(songType));
-        songs.Add(song);
-        object playlist = Activator.CreateInstance(playlistType, true);
-        Set(playlist, "songs", songs);
-        Set(playlist, "loop", true);
         var playlists = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(playlistType));
-        playlists.Add(playlist);
+        foreach (var (key, loop, clips) in lists)
+        {
+            var songs = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(songType));
+            foreach (AudioClip clip in clips)
+            {
+                object song = Activator.CreateInstance(songType, true);
+                Set(song, "clip", clip);
+                songs.Add(song);
+            }
+            object playlist = Activator.CreateInstance(playlistType, true);
+            Set(playlist, "key", key);
+            Set(playlist, "loop", loop);
+            Set(playlist, "songs", songs);
+            playlists.Add(playlist);
+        }
         Set(music, "playlists", playlists);
     }
 
@@ -63,6 +75,7 @@ public static class Scenes
         game.bgSwapTexture = Add<SwapTexture>(background.gameObject);
         game.bgSwapTexture.secondaryTexture = Widget<UITexture>("Background2", null);
         game.bgSwapTexture.secondaryTween = Tween<TweenAlpha>(game.bgSwapTexture.secondaryTexture.gameObject, 0.5f);
+        game.bgSwapTexture.secondaryTexture.alpha = 0;
         game.bgSwapTexture.swapTime = 0.5f;
 
         var panel = Add<TransitionPanel>(Obj("TransitionPanel"));
@@ -178,6 +191,7 @@ public static class Scenes
         anchorStep.cameraMaxRot = 10;
         anchorStep.touchDragSpeed = 0.01f;
         anchorStep.okButtonToggle = Add<ToggleEnabled>(Button("AnchorOK", null, Call(anchorStep, "ConfirmSelection")));
+        anchorStep.okButtonToggle.Disable();
         anchorStep.buttonLabel = Widget<UILabel>("AnchorOKLabel", null);
         anchorStep.okButtonContainerTween = Tween<TweenPosition>(Obj("AnchorOKPanel"), 0.3f);
         anchorStep.usedPrefabs = new List<GameObject>();
@@ -213,6 +227,7 @@ public static class Scenes
         deviceStep.selectButtonLabel = Widget<UILabel>("DeviceSelectLabel", null);
         deviceStep.uiPanelTween = Tween<TweenAlpha>(Obj("DevicePanel"), 0.3f);
         deviceStep.okButtonToggle = Add<ToggleEnabled>(Button("DeviceOK", null, Call(deviceStep, "ConfirmSelection")));
+        deviceStep.okButtonToggle.Disable();
 
         var connectionStep = BuildConnectionStep();
         var check = Add<InspectConnectionDeviceController>(Obj("CheckConnectionStep"));
@@ -466,16 +481,18 @@ public static class Scenes
 
     static T Widget<T>(string name, Transform parent) where T : UIWidget { return Add<T>(Obj(name, parent)); }
 
-    /// <summary>A tween that waits, as an unticked one does in the editor, until a script plays it.</summary>
+    /// <summary>A tween that waits, as an unticked one does in the editor, until a script plays it; a
+    /// TweenAlpha fades in when played forward.</summary>
     static T Tween<T>(GameObject go, float duration) where T : UITweener
     {
         var tween = Add<T>(go);
         tween.duration = duration;
+        if (tween is TweenAlpha fade) fade.from = 0;
         tween.enabled = false;
         return tween;
     }
 
-    static AudioClip Clip(string name, int seconds) { return AudioClip.Create(name, 8000 * seconds, 1, 8000, false); }
+    public static AudioClip Clip(string name, int seconds) { return AudioClip.Create(name, 8000 * seconds, 1, 8000, false); }
 
     static GameObject Obj(string name, Transform parent = null)
     {
