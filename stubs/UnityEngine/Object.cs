@@ -50,8 +50,6 @@ namespace UnityEngine
 		{
 			return EngineHost.SceneObjects().SelectMany(go => go.components.OfType<T>()).ToArray();
 		}
-
-		public override string ToString() { return name; }
 	}
 
 	public sealed class GameObject : Object
@@ -61,8 +59,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool keepOnLoad;
 		[NonSerialized] private bool m_Active = true;
 		public int layer;
-
-		public GameObject() : this("New Game Object") { }
 
 		public GameObject(string name)
 		{
