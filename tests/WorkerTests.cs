@@ -58,7 +58,11 @@ public class WorkerTests
     [Fact]
     public void Injury_TextsComeFromTheCsv_AndGetInjuryReadsTheFall()
     {
-        Play.Load("Main");
+        Play.Reset();
+        InjuryController.impactMinorInjuryStrings.Clear();
+        InjuryController.chestStrapInjuryStrings.Clear();
+        var state = new GameObject("State").AddComponent<GameStateData>();
+        Assert.Same(state, GameStateData.instance);
         Assert.Contains("The worker landed on his feet and walked away with a sprained ankle.", InjuryController.impactMinorInjuryStrings);
         Assert.Contains("The loose chest strap slid up and choked the worker while he hung.", InjuryController.chestStrapInjuryStrings);
         InjuryController.Reset();
