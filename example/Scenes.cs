@@ -504,7 +504,7 @@ public static class Scenes
     static T Add<T>(GameObject go) where T : Component { return go.AddComponent<T>(); }
 
     /// <summary>Sets a private serialized field, as the engine does when it loads a scene.</summary>
-    static void Set(object target, string field, object value)
+    public static void Set(object target, string field, object value)
     {
         for (Type t = target.GetType(); t != null; t = t.BaseType)
         {

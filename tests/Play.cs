@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using Calnoro.Net;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -49,12 +48,6 @@ static class Play
         try { Do(lines); }
         finally { Console.SetOut(console); }
         return written.ToString();
-    }
-
-    /// <summary>Sets a private serialized field, as the scene file would.</summary>
-    public static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
     }
 
     public static void Near(Vector3 expected, Vector3 actual)

@@ -148,8 +148,8 @@ public class RuleTests
         var music = new GameObject("Music").AddComponent<MusicCoordinator>();
         AudioClip a = Scenes.Clip("A", 1), b = Scenes.Clip("B", 1), c = Scenes.Clip("C", 1), d = Scenes.Clip("D", 1);
         Scenes.Playlists(music, ("calm", true, new[] { a, b, c }), ("storm", false, new[] { d }));
-        Play.Set(music, "startupType", MusicCoordinator.MC_StartType.SPECIFIC);
-        Play.Set(music, "specificStartupKey", "calm");
+        Scenes.Set(music, "startupType", MusicCoordinator.MC_StartType.SPECIFIC);
+        Scenes.Set(music, "specificStartupKey", "calm");
         var source = music.GetComponent<AudioSource>();
         Play.Do("wait 0.5");
         Assert.Same(a, source.clip);

@@ -242,8 +242,8 @@ public class UiTests
         streaming.SetActive(false);
         var loaded = streaming.AddComponent<OnStreamingLevelLoaded>();
         bool ran = false;
-        Play.Set(loaded, "levels", new List<string> { "Menu", "Main" });
-        Play.Set(loaded, "events", new List<EventDelegate> { new EventDelegate(() => ran = true) });
+        Scenes.Set(loaded, "levels", new List<string> { "Menu", "Main" });
+        Scenes.Set(loaded, "events", new List<EventDelegate> { new EventDelegate(() => ran = true) });
         streaming.SetActive(true);
         Play.Do("wait 0.1");
         Assert.True(ran);

@@ -257,8 +257,7 @@ namespace UnityEngine
 			copy.transform.localScale = source.transform.lossyScale;
 			foreach (var (from, to) in pairs) CopyFields(from, to, from.GetType(), map);
 			if (parent != null) copy.transform.SetParent(parent, worldPositionStays);
-			if (building) { foreach (var (_, to) in pairs) if (to is MonoBehaviour mb) awaitingAwake.Add(mb); }
-			else AwakeTree(copy);
+			if (!building) WakeWaiting();
 			return map[original];
 		}
 
@@ -276,7 +275,7 @@ namespace UnityEngine
 				var copy = (Component)Activator.CreateInstance(c.GetType(), true);
 				copy.Attach(go);
 				go.components.Add(copy);
-				if (copy is MonoBehaviour mb) behaviours.Add(mb);
+				Added(copy, false);
 				map[c] = copy;
 				pairs.Add((c, copy));
 			}

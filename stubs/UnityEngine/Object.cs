@@ -188,7 +188,7 @@ namespace UnityEngine
 		public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
 
 		public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
-		public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
+		internal Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 
@@ -237,9 +237,9 @@ namespace UnityEngine
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
-		public Vector3 TransformPoint(Vector3 point) { return position + rotation * Vector3.Scale(lossyScale, point); }
+		private Vector3 TransformPoint(Vector3 point) { return position + rotation * Vector3.Scale(lossyScale, point); }
 
-		public Vector3 InverseTransformPoint(Vector3 point)
+		private Vector3 InverseTransformPoint(Vector3 point)
 		{
 			Vector3 p = Quaternion.Inverse(rotation) * (point - position);
 			Vector3 s = lossyScale;

@@ -11,8 +11,8 @@ namespace UnityEngine
 	{
 		public static float timeScale = 1f;
 		public static float deltaTime { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; }
-		public static float time { get; internal set; }
+		internal static float unscaledDeltaTime { get; set; }
+		internal static float time { get; set; }
 	}
 
 	public struct Touch
@@ -25,7 +25,7 @@ namespace UnityEngine
 		private static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
 		private static readonly List<Touch> touches = new List<Touch>();
 
-		public static Vector3 mousePosition { get; set; }
+		public static Vector3 mousePosition { get; private set; }
 		public static int touchCount { get { return touches.Count; } }
 
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
