@@ -71,6 +71,8 @@ public static class Player
 
     static void Send(string name, string message, object value)
     {
+        // As in the engine, input after a frame that asked for a scene load reaches that scene once it has started.
+        if (EngineHost.LoadPending()) EngineHost.Frame();
         GameObject target = GameObject.Find(name);
         if (target == null)
         {

@@ -247,16 +247,16 @@ public static class Scenes
         game.gameSteps = new List<GameStep>
         {
             Step("InspectHarness", 0, Calls(Call(state, "Reset"), Call(basic, "StartTimerFillUp"), Call(basic, "StartGame"), Call(harness, "GenerateIssues")), Calls()),
-            Step("SelectAnchorPoint", 1, Calls(Call(anchorStep, "SpawnNewScene"), Call(anchorStep, "StartStep")), Calls(Call(anchorStep, "Reset"))),
-            Step("SelectAnchorDevice", 2, Calls(Call(deviceStep, "ShowOptions")), Calls(Call(deviceStep, "Reset"))),
-            Step("SelectConnectionDevice", 3, Calls(Call(connectionStep, "SetupScene")), Calls(Call(connectionStep, "Reset"))),
-            Step("InspectConnectionDevice", 4, Calls(Call(connection, "GenerateIssues")), Calls()),
-            Step("CheckConnection", 5, Calls(Call(check, "Reset")), Calls()),
+            Step("SelectAnchorPoint", 1, Calls(Call(anchorStep, "SpawnNewScene"), Call(anchorStep, "StartStep"), Call(basic, "StartTime")), Calls(Call(anchorStep, "Reset"))),
+            Step("SelectAnchorDevice", 2, Calls(Call(deviceStep, "ShowOptions"), Call(basic, "StartTime")), Calls(Call(deviceStep, "Reset"))),
+            Step("SelectConnectionDevice", 3, Calls(Call(connectionStep, "SetupScene"), Call(basic, "StartTime")), Calls(Call(connectionStep, "Reset"))),
+            Step("InspectConnectionDevice", 4, Calls(Call(connection, "GenerateIssues"), Call(basic, "StartTime")), Calls()),
+            Step("CheckConnection", 5, Calls(Call(check, "Reset"), Call(basic, "StartTime")), Calls()),
             Step("Drop", 6, Calls(Call(setup, "ShowBuilding"), Call(state, "GetFailureState"),
                 new EventDelegate(() => { if (state.SetDropDudeStats(dude)) game.AddSafePoints(); else game.AddFailPoints(); }),
-                Call(dude, "Reset")), Calls(Call(basic, "EndGame"))),
+                Call(dude, "Reset"), Call(basic, "StartTime")), Calls(Call(basic, "EndGame"))),
         };
-        game.possibleLifeLineInspection = Step("InspectLifeline", 7, Calls(Call(lifeline, "GenerateIssues")), Calls());
+        game.possibleLifeLineInspection = Step("InspectLifeline", 7, Calls(Call(lifeline, "GenerateIssues"), Call(basic, "StartTime")), Calls());
     }
 
     static EndScreen BuildEndScreen(FallProtectionController game)

@@ -10,12 +10,13 @@ public class UiTests
         Play.Load("Main");
         var basic = Play.Basic;
         var bar = Play.Get<UISlider>("TimeBar");
-        basic.StartTimerFillUp();
-        Play.Do("wait 1");
+        Play.Do("click BasicButton", "wait 2");
         Assert.InRange(bar.value, 0.2f, 0.5f);
-        basic.StartTime();
+        Play.Do("wait 12", "click HarnessAnalyze", "wait 2");
+        Assert.Equal(1, Play.Game.currentStep);
+        float before = basic.remainingGameTime;
         Play.Do("wait 3");
-        Assert.InRange(basic.remainingGameTime, 296.5f, 297.2f);
+        Assert.InRange(before - basic.remainingGameTime, 2.9f, 3.1f);
         Assert.Equal(basic.GetRemainingTimeRatio(), bar.value, 4);
 
         Play.Do("click Pause");

@@ -31,6 +31,9 @@ namespace UnityEngine
 
 		internal static bool HasScene(string sceneName) { return scenes.ContainsKey(sceneName); }
 
+		/// <summary>Whether a scene load asked for in the last frame waits for the next one.</summary>
+		public static bool LoadPending() { return pendingScene != null; }
+
 		/// <summary>Makes the object a prefab: an asset outside the scene that only copies of it join.</summary>
 		public static GameObject Prefab(GameObject go)
 		{
@@ -150,9 +153,15 @@ namespace UnityEngine
 			for (float t = 0; t < seconds - step * 0.5f; t += step) Frame();
 		}
 
-		/// <summary>One frame: Start where due, Update, coroutines, LateUpdate, then a requested scene load.</summary>
+		/// <summary>One frame: a scene load requested in the frame before, then Start where due, Update, coroutines, LateUpdate.</summary>
 		public static void Frame()
 		{
+			if (pendingScene != null)
+			{
+				string next = pendingScene;
+				pendingScene = null;
+				LoadScene(next);
+			}
 			inFrame = true;
 			frameCount++;
 			try
@@ -184,12 +193,6 @@ namespace UnityEngine
 			{
 				inFrame = false;
 				Input.Clear();
-			}
-			if (pendingScene != null)
-			{
-				string next = pendingScene;
-				pendingScene = null;
-				LoadScene(next);
 			}
 		}
 
