@@ -156,7 +156,7 @@ public class UIButton : MonoBehaviour
 /// <summary>Lays its children out in a row, in child order.</summary>
 public class UIGrid : MonoBehaviour
 {
-	public float cellWidth = 200f;
+	private const float cellWidth = 200f;
 
 	public void Reposition()
 	{

@@ -7,20 +7,19 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public Vector3 angularVelocity;
+		internal Vector3 angularVelocity;
 		public bool isKinematic;
 		public bool useGravity = true;
-		public float mass = 1f;
 
-		/// <summary>A force over one physics step (0.02 s) changes the velocity of a body that isn't kinematic.</summary>
+		/// <summary>A force over one physics step (0.02 s) changes the velocity of a unit-mass body that isn't kinematic.</summary>
 		public void AddForce(Vector3 force)
 		{
-			if (!isKinematic) velocity = velocity + force * (0.02f / mass);
+			if (!isKinematic) velocity = velocity + force * 0.02f;
 		}
 
 		public void AddTorque(Vector3 torque)
 		{
-			if (!isKinematic) angularVelocity = angularVelocity + torque * (0.02f / mass);
+			if (!isKinematic) angularVelocity = angularVelocity + torque * 0.02f;
 		}
 	}
 
