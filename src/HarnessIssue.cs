@@ -94,6 +94,7 @@ public class HarnessIssue : MonoBehaviour
     public void Reset()
     {
         SetHightlight(false);
+        selected = false;
         collider.enabled = true;
         onClick = null;
     }

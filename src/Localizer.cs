@@ -67,6 +67,7 @@ public class Localizer
 	{
 		get
 		{
+			InitializeInstance();
 			return instance.currentStrings;
 		}
 	}
@@ -159,6 +160,7 @@ public class Localizer
 					XmlDocument		doc		= new XmlDocument();
 					doc.XmlResolver			= null;
 					doc.Load(reader);
+					reader.Close();
 					// Embedded XML without a <strings> root is ignored.
 					if(doc["strings"] != null)
 					{
@@ -171,11 +173,16 @@ public class Localizer
 
 	private void Register(string lang, string key, string value)
 	{
+		if(strings.ContainsKey(lang) == false)
+		{
+			strings[lang]			= new Dictionary<string, string>();
+		}
 		strings[lang][key]			= value;
 	}
 
 	public static void RegisterString(string lang, string key, string value)
 	{
+		InitializeInstance();
 		instance.Register(lang, key, value);
 	}
 

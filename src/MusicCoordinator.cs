@@ -107,11 +107,12 @@ public class MusicCoordinator : MonoBehaviour
         {
             if (songs == null || songs.Count == 0) return null;
 
-            // The first call counts as a play and shuffles once if playInOrder is false. Later
-            // calls return the same song without advancing.
-            if (songsPlayed == 0)
+            // The first call counts as a play and shuffles once if playInOrder is false; so does
+            // the first call after the songs have all played. Other calls return the same song
+            // without advancing.
+            if (songsPlayed == 0 || !canPlayMore)
             {
-                songsPlayed++;
+                songsPlayed = 1;
                 if (!PlayInOrder) randomizeList();
                 currentSong = 0;
             }
@@ -466,7 +467,8 @@ public class MusicCoordinator : MonoBehaviour
         // plIndex indexes the full list, so the pick from the filtered list is mapped back with
         // IndexOf.
         instance.plIndex = instance.playlists.IndexOf(randomPlaylists[index]);
-        // A playlist that has played before returns its current song again instead of advancing.
+        // A playlist that has played before returns its current song again, or starts over once
+        // its songs have all played.
         setup(instance.playlists[instance.plIndex].CurrentSong(), play);
         instance.playingSpecificPlaylist = false;
     }
@@ -537,7 +539,7 @@ public class MusicCoordinator : MonoBehaviour
         Playlist pl = instance.playlists[instance.plIndex];
 
         // When the playlist is used up, a random non-exclusive one is set up. If that is the same
-        // playlist, CurrentSong repeats its last song.
+        // playlist, CurrentSong starts it over.
         if (pl.canPlayMore)
             setup(pl.NextSong(), true);
         else
@@ -551,7 +553,9 @@ public class MusicCoordinator : MonoBehaviour
     {
         CheckInstance();
 
-        // s must not be null; CurrentSong and NextSong return null for a playlist with no songs.
+        // CurrentSong and NextSong return null for a playlist with no songs; the source is then
+        // left as it is.
+        if (s == null) return;
         instance.source.clip = s.Clip;
 
         // Song volumes are relative to masterVolume in both branches, e.g. Volume 0.8 with master
@@ -559,7 +563,11 @@ public class MusicCoordinator : MonoBehaviour
         if (s.FadeIn)
             FadeVolume(s.FadeInFrom, s.Volume, s.FadeInDuration);
         else
+        {
+            // A fade still running from the last song would overwrite this volume.
+            if (instance.volumeFader != null) instance.StopCoroutine(instance.volumeFader);
             instance.GetComponent<AudioSource>().volume = s.Volume * instance.masterVolume;
+        }
 
         // Only one switcher runs at a time; replacing it restarts the timing for the new song.
         if (instance.songSwitcher != null) instance.StopCoroutine(instance.songSwitcher);

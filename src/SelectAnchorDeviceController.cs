@@ -36,8 +36,7 @@ public class SelectAnchorDeviceController : MonoBehaviour
     // end this step of the game process (determine if the user chose correctly
     private void EndThisStep()
     {
-        // None is the value Reset leaves, so confirming without picking a device lands here.
-        if(selectedDevice == AnchorageDevice.None)
+        if(selectedDevice == AnchorageDevice.CrossArmStrap)
         {
             // If user chose a device on a column or beam end Good!
             if(GameStateData.instance.selectedAnchorPointType == AnchorPointType.Column || GameStateData.instance.selectedAnchorPointType == AnchorPointType.Beam || GameStateData.instance.selectedAnchorPointType == AnchorPointType.IBeamOpenEnd)

@@ -27,6 +27,7 @@ public class InspectionTests
 
         Play.Do("click HarnessSwap", "wait 3.5");
         Assert.Empty(inspection.selectedIssues);
+        Assert.False(issue.GetComponent<HarnessIssue>().selected);
         Assert.NotEmpty(inspection.activeIssues);
         Play.Do("click HarnessAnalyze");
         Assert.True(Play.State.harnessIsDamaged);

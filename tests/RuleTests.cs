@@ -63,9 +63,9 @@ public class RuleTests
         var step = Play.Get<SelectAnchorDeviceController>("AnchorDeviceStep");
         var cases = new (AnchorageDevice device, AnchorPointType anchor, int points)[]
         {
-            (AnchorageDevice.None, AnchorPointType.Column, 100), (AnchorageDevice.None, AnchorPointType.IBeamOpenEnd, 100),
-            (AnchorageDevice.None, AnchorPointType.IBeam, 0), (AnchorageDevice.BeamClamp, AnchorPointType.Beam, 100),
-            (AnchorageDevice.BeamClamp, AnchorPointType.IBeamOpenEnd, 0), (AnchorageDevice.CrossArmStrap, AnchorPointType.Column, 0),
+            (AnchorageDevice.CrossArmStrap, AnchorPointType.Column, 100), (AnchorageDevice.CrossArmStrap, AnchorPointType.IBeamOpenEnd, 100),
+            (AnchorageDevice.CrossArmStrap, AnchorPointType.IBeam, 0), (AnchorageDevice.BeamClamp, AnchorPointType.Beam, 100),
+            (AnchorageDevice.BeamClamp, AnchorPointType.IBeamOpenEnd, 0), (AnchorageDevice.None, AnchorPointType.Column, 0),
             (AnchorageDevice.Lanyard, AnchorPointType.Beam, 0),
         };
         foreach (var (device, anchor, points) in cases)
@@ -170,12 +170,29 @@ public class RuleTests
         Assert.Same(b, source.clip);
         Assert.False(source.isPlaying);
 
+        MusicCoordinator.FadeOut(1f, 0f);
         MusicCoordinator.SetupSpecificPlaylist("storm", true);
         Assert.Same(d, source.clip);
+        Play.Do("wait 0.5");
+        Assert.Equal(1f, source.volume);
         MusicCoordinator.SetupSpecificPlaylist("nothing", true);
         Assert.Same(d, source.clip);
         MusicCoordinator.SetupRandomPlaylist(false);
         Assert.False(MusicCoordinator.IsPlayingSpecificPlaylist);
+    }
+
+    [Fact]
+    public void Playlist_StartsOverOnceEveryPlaylistHasPlayed()
+    {
+        Play.Reset();
+        var music = new GameObject("Music").AddComponent<MusicCoordinator>();
+        AudioClip a = Scenes.Clip("A", 1), b = Scenes.Clip("B", 1);
+        Scenes.Playlists(music, ("once", false, new[] { a, b }));
+        var source = music.GetComponent<AudioSource>();
+        Play.Do("wait 1.5");
+        Assert.Same(b, source.clip);
+        Play.Do("wait 1");
+        Assert.Same(a, source.clip);
     }
 
     [Fact]
@@ -196,5 +213,13 @@ public class RuleTests
         Assert.False(Localizer.UseMetric);
         Assert.Equal("Rope Lanyard", ConnectorDevice.RopeLanyard6.ToLocalizedString());
         Localizer.Specialize("device", "");
+
+        // A first call that reads or registers strings builds the localizer too.
+        var instance = typeof(Localizer).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+        instance.SetValue(null, null);
+        Assert.Equal("Rope Lanyard", Localizer.Strings["Enum/ConnectorDevice/RopeLanyard6"]);
+        instance.SetValue(null, null);
+        Localizer.RegisterString("en", "Greeting", "Hello");
+        Assert.Equal("Hello", Localizer.Translate("${Greeting}"));
     }
 }
